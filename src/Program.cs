@@ -11,8 +11,7 @@ namespace importCert {
             rsa.FromXmlString(pubKey);
             var byteValue = new UTF8Encoding().GetBytes(getValue);
             // The result is Base64 so it can be passed as the second command-line argument.
-            var str = Convert.ToBase64String(rsa.Encrypt(byteValue, false));
-            return str;
+            return Convert.ToBase64String(rsa.Encrypt(byteValue, false));
         }
 
         public static string RSADecrypt(string getValue, string priKey) {
@@ -22,8 +21,7 @@ namespace importCert {
             // The false flag selects PKCS#1 v1.5 padding, which must match the flag used in
             // RSAEncrypt, or decryption throws.
             var bResultValue = rsa.Decrypt(buffer, false);
-            var str = new UTF8Encoding().GetString(bResultValue, 0, bResultValue.Length);
-            return str;
+            return new UTF8Encoding().GetString(bResultValue, 0, bResultValue.Length);
         }
 
         private static void Main(string[] args) {
