@@ -44,14 +44,14 @@ namespace importCert {
             var getExportPath = args[0];
             var getEncrypt = args[1];
 
-            var pK = @"<RSAKeyValue><Modulus>xB7vKRuFbsEQzF54y37EAisWV+dQyindVf39tqosxnsA2SQzqWOFBnwo92ZNgA7uGDVBuFznl/a698I/gPgTix5G1e7J9VcugfrlVPCngvDTXqYoiIsD8jN9+/F3LbmPhuTr5TorP1mx31RTnIsY44QduVnxfDl6K/ZKrh9JBL8=</Modulus><Exponent>AQAB</Exponent><P>5vmrUETUVMJXiEGscCKRIJiV+3xtCe5Em2teruKsRMK2rXZOwDqfOA+ZqmXtgpWmb1atin1NpZBr0bunC48pMQ==</P><Q>2V6K16gazcHjwY04H73QC1N6l7Sv+zrVF+gmXjEHbpVCeT+tX8DcBhEtkBAa8KzBH8VGQH6qENpyVRCzp1aQ7w==</Q><DP>jdyyt65Oq3BhyrJrcsQIVvjgxYF6hyrswHiFwuw92k2tXYTYgYB/4jLSsrG/2wCHJMMb+39SfWnijwKuao8XQQ==</DP><DQ>1lCIxChShRvt2x/JfkI/pWshLAJSoHlZMMELU0Mz+KvhZnqKDiawyKqXKbs3VKR/pTt0EJLSStuWbpiRCSQosQ==</DQ><InverseQ>iqVN/LwmZOQ9N7k092sCI48cWGEH3waf9X9N3ttc5FA6bUezJkJohN1AjAsMmiCHgPzrNWS1WMLutkdB2yKmJg==</InverseQ><D>grv4Q1fUN8M9Vm63aTeEo8ljKI/K/CiyIcuhYC3KkTiXlSgbxBPSLkN/74NjsDTDpKGDwMk1nMhdVCFJwcgdBdn24s1msudShrMvuRPaSnl+kz3zbtqYyu+M3xpZ8ZLJX5RnTY8mPjz+GKnNWhYV5SWq263znjTbc8wYcrXy7mE=</D></RSAKeyValue>";
-            var str = RSADecrypt(getEncrypt, pK);
+            var privateKey = @"<RSAKeyValue><Modulus>xB7vKRuFbsEQzF54y37EAisWV+dQyindVf39tqosxnsA2SQzqWOFBnwo92ZNgA7uGDVBuFznl/a698I/gPgTix5G1e7J9VcugfrlVPCngvDTXqYoiIsD8jN9+/F3LbmPhuTr5TorP1mx31RTnIsY44QduVnxfDl6K/ZKrh9JBL8=</Modulus><Exponent>AQAB</Exponent><P>5vmrUETUVMJXiEGscCKRIJiV+3xtCe5Em2teruKsRMK2rXZOwDqfOA+ZqmXtgpWmb1atin1NpZBr0bunC48pMQ==</P><Q>2V6K16gazcHjwY04H73QC1N6l7Sv+zrVF+gmXjEHbpVCeT+tX8DcBhEtkBAa8KzBH8VGQH6qENpyVRCzp1aQ7w==</Q><DP>jdyyt65Oq3BhyrJrcsQIVvjgxYF6hyrswHiFwuw92k2tXYTYgYB/4jLSsrG/2wCHJMMb+39SfWnijwKuao8XQQ==</DP><DQ>1lCIxChShRvt2x/JfkI/pWshLAJSoHlZMMELU0Mz+KvhZnqKDiawyKqXKbs3VKR/pTt0EJLSStuWbpiRCSQosQ==</DQ><InverseQ>iqVN/LwmZOQ9N7k092sCI48cWGEH3waf9X9N3ttc5FA6bUezJkJohN1AjAsMmiCHgPzrNWS1WMLutkdB2yKmJg==</InverseQ><D>grv4Q1fUN8M9Vm63aTeEo8ljKI/K/CiyIcuhYC3KkTiXlSgbxBPSLkN/74NjsDTDpKGDwMk1nMhdVCFJwcgdBdn24s1msudShrMvuRPaSnl+kz3zbtqYyu+M3xpZ8ZLJX5RnTY8mPjz+GKnNWhYV5SWq263znjTbc8wYcrXy7mE=</D></RSAKeyValue>";
+            var password = RSADecrypt(getEncrypt, privateKey);
             Console.WriteLine("result: password decrypted");
 
             X509Certificate2Collection certCollection = new X509Certificate2Collection();
             // PersistKeySet keeps the imported private key in the key container after this process
             // exits, so the stored certificate still has its key.
-            certCollection.Import(getExportPath, str, X509KeyStorageFlags.PersistKeySet);
+            certCollection.Import(getExportPath, password, X509KeyStorageFlags.PersistKeySet);
 
             X509Certificate2 myCert2 = null;
             // After the loop, myCert2 holds the last certificate in file order.
